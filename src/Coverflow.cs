@@ -47,6 +47,7 @@ public class Coverflow : MonoBehaviour {
 	private int percent_download = 0;
 	private float min = 0;
 	private int pointer = 0;
+	private AssetBundle bundle;
 	/// <summary>
 	/// An entry read from the XML list. Width and height are used only to scale the slot.
 	/// </summary>
@@ -315,11 +316,11 @@ public class Coverflow : MonoBehaviour {
 			}
 			case 1: {
 				textures = new Object[slots_count + 2];
-				// The loop stops at Count - 1. With 20 images and 9 slots, end is 11, so items
-				// 0..10 are loaded.
+				// end is capped at Count. With 20 images and 9 slots, end is 11, so items 0..10
+				// are loaded.
 				int end = curent_value + slots_count + 2;
-				if (end > images_info.Count - 1) {
-					end = images_info.Count - 1;
+				if (end > images_info.Count) {
+					end = images_info.Count;
 				}
 				for (int i = 0; i < end; i++) {
 					WWW www = new WWW(_url + images_info[i].name);
@@ -350,8 +351,8 @@ public class Coverflow : MonoBehaviour {
 			case 1: {
 				textures = new Object[slots_count + 2];
 				int end = curent_value + slots_count + 2;
-				if (end > images_info.Count - 1) {
-					end = images_info.Count - 1;
+				if (end > images_info.Count) {
+					end = images_info.Count;
 				}
 				for (int i = 0; i < end; i++) {
 					WWW www = new WWW("file://" + Application.dataPath + _path + images_info[i].name);
@@ -371,7 +372,7 @@ public class Coverflow : MonoBehaviour {
 		// again.
 		WWW www = WWW.LoadFromCacheOrDownload(_url, _bundle_version);
 		yield return www;
-		AssetBundle bundle = www.assetBundle;
+		bundle = www.assetBundle;
 		switch (load_type) {
 			case 0: {
 				textures = new Object[images_info.Count];
@@ -386,8 +387,8 @@ public class Coverflow : MonoBehaviour {
 			case 1: {
 				textures = new Object[slots_count + 2];
 				int end = curent_value + slots_count + 2;
-				if (end > images_info.Count - 1) {
-					end = images_info.Count - 1;
+				if (end > images_info.Count) {
+					end = images_info.Count;
 				}
 				for (int i = 0; i < end; i++) {
 					string[] tmp = images_info[i].name.Split("."[0]);
@@ -413,8 +414,8 @@ public class Coverflow : MonoBehaviour {
 			case 1: {
 				textures = new Object[slots_count + 2];
 				int end = curent_value + slots_count + 2;
-				if (end > images_info.Count - 1) {
-					end = images_info.Count - 1;
+				if (end > images_info.Count) {
+					end = images_info.Count;
 				}
 				for (int i = 0; i < end; i++) {
 					string[] tmp = images_info[i].name.Split("."[0]);
@@ -447,7 +448,7 @@ public class Coverflow : MonoBehaviour {
 				if (load_from == 0 || load_from == 3) {
 					tmp_name = tmp_name.Split("."[0])[0];
 				}
-				textures[tmp_pointer] = Resources.Load(path + tmp_name, typeof(Texture));
+				textures[tmp_pointer] = LoadDynamicTexture(tmp_name);
 			}
 		} else {
 			if((curent_value - (slots_count + 2) / 2) >= 0) {
@@ -463,9 +464,24 @@ public class Coverflow : MonoBehaviour {
 				if (load_from == 0 || load_from == 3) {
 					tmp_name = tmp_name.Split("."[0])[0];
 				}
-				textures[tmp_pointer] = Resources.Load(path + tmp_name, typeof(Texture));
+				textures[tmp_pointer] = LoadDynamicTexture(tmp_name);
 			}
 		}
+	}
+	
+	/// <summary>
+	/// Loads one image of the ring from the source that load_from names.
+	/// </summary>
+	private Object LoadDynamicTexture(string _name) {
+		switch (load_from) {
+			case 2: {
+				return new WWW("file://" + Application.dataPath + path + _name).texture;
+			}
+			case 3: {
+				return bundle.Load(_name, typeof(Texture));
+			}
+		}
+		return Resources.Load(path + _name, typeof(Texture));
 	}
 	
 	private void LoadImagesInfo() {
@@ -581,16 +597,16 @@ public class Coverflow : MonoBehaviour {
 		} else {
 			end = curent_value + slots_count/2;
 		}
-		if (((_ID - start) + (end - _ID)) == (end - start) && (start + _ID) <= slots_count/2) {
-			slots[slots_count/2 + start + _ID].renderer.material.SetFloat("_ColorIntensity", 1.0f);
-			slots[slots_count/2 + start + _ID].transform.Find("CoverflowReflection").renderer.material.SetFloat("_Block", 0.0f);
+		if (_ID >= start && _ID <= end) {
+			slots[slots_count/2 + _ID - curent_value].renderer.material.SetFloat("_ColorIntensity", 1.0f);
+			slots[slots_count/2 + _ID - curent_value].transform.Find("CoverflowReflection").renderer.material.SetFloat("_Block", 0.0f);
 		}
 		// With the effect requested, the overlay is not removed here. The item is flagged, and
 		// ShowLockEffect plays when it arrives at the centre, after which the flag is cleared.
 		if (_show_effect) {
-			lock_effect_state[start + _ID] = true;
-		} else if ((start + _ID) <= slots_count/2){
-			slots[slots_count/2 + start + _ID].transform.Find("Lock").gameObject.active = false;
+			lock_effect_state[_ID] = true;
+		} else if (_ID >= start && _ID <= end) {
+			slots[slots_count/2 + _ID - curent_value].transform.Find("Lock").gameObject.active = false;
 		}
 	}
 	
@@ -613,10 +629,10 @@ public class Coverflow : MonoBehaviour {
 		} else {
 			end = curent_value + slots_count/2;
 		}
-		if (((_ID - start) + (end - _ID)) == (end - start) && (start + _ID) <= slots_count/2) {
-			slots[slots_count/2 + start + _ID].renderer.material.SetFloat("_ColorIntensity", 0.5f);
-			slots[slots_count/2 + start + _ID].transform.Find("CoverflowReflection").renderer.material.SetFloat("_Block", 1.0f);
-			slots[slots_count/2 + start + _ID].transform.Find("Lock").gameObject.active = true;
+		if (_ID >= start && _ID <= end) {
+			slots[slots_count/2 + _ID - curent_value].renderer.material.SetFloat("_ColorIntensity", 0.5f);
+			slots[slots_count/2 + _ID - curent_value].transform.Find("CoverflowReflection").renderer.material.SetFloat("_Block", 1.0f);
+			slots[slots_count/2 + _ID - curent_value].transform.Find("Lock").gameObject.active = true;
 		}
 	}
 	
@@ -685,11 +701,11 @@ public class Coverflow : MonoBehaviour {
 			}
 			if (locked) {
 				if (i < (slots_count/2) && (curent_value - slots_count/2 + i >= 0)) {
-					if (!lock_states[curent_value - slots_count/2 + i]) {
+					if (!lock_states[curent_value - slots_count/2 + i] || lock_effect_state[curent_value - slots_count/2 + i]) {
 						slots[i].transform.FindChild("Lock").gameObject.active = true;
 					}
 				}
-				if (i == slots_count/2 && !lock_states[curent_value]) {
+				if (i == slots_count/2 && (!lock_states[curent_value] || lock_effect_state[curent_value])) {
 					slots[i].transform.FindChild("Lock").gameObject.active = true;
 				}
 				if (i > slots_count/2 && curent_value + (i - (slots_count/2)) < images_info.Count) {
@@ -778,7 +794,7 @@ public class Coverflow : MonoBehaviour {
 				// scale are set only once per step.
 				if (slots[0].renderer.material.GetFloat("_Transparent") == 0.0f) {
 					Texture tmp = (Texture)textures[sel];
-					slots[0].transform.localScale = new Vector3(0.32f * images_info[sel].width / max_size, 1f, 0.32f * images_info[sel].height / max_size);
+					slots[0].transform.localScale = new Vector3(0.32f * images_info[curent_value - slots_count/2].width / max_size, 1f, 0.32f * images_info[curent_value - slots_count/2].height / max_size);
 					if (locked) {
 						ChangeLockImageSize(0);
 						if((curent_value - slots_count/2) >= 0 && lock_states[curent_value - slots_count/2]) {
@@ -896,7 +912,7 @@ public class Coverflow : MonoBehaviour {
 				}
 				if (!slots[slots_count - 1].active) {
 					Texture tmp = (Texture)textures[sel];
-					slots[slots_count - 1].transform.localScale = new Vector3(0.32f * images_info[sel].width / max_size, 1f, 0.32f * images_info[sel].height / max_size);
+					slots[slots_count - 1].transform.localScale = new Vector3(0.32f * images_info[curent_value + slots_count/2].width / max_size, 1f, 0.32f * images_info[curent_value + slots_count/2].height / max_size);
 					if (locked) {
 						ChangeLockImageSize(slots_count -1);
 					}
@@ -904,16 +920,16 @@ public class Coverflow : MonoBehaviour {
 					slots[slots_count - 1].transform.Find("CoverflowReflection").renderer.material.mainTexture = tmp;
 					slots[slots_count - 1].transform.renderer.material.SetFloat("_Transparent", 0.0f);
 					slots[slots_count - 1].transform.Find("CoverflowReflection").renderer.material.SetFloat("_Transparent", 1.0f);	
-					SetSlotVisible(slots_count - 1, true, locked);
+					SetSlotVisible(slots_count - 1, true, locked && !lock_states[curent_value + slots_count/2]);
 				}
 				if (slots[slots_count - 1].renderer.material.GetFloat("_Transparent") == 0.0f) {
 					Texture tmp = (Texture)textures[sel];
-					slots[slots_count - 1].transform.localScale = new Vector3(0.32f * images_info[sel].width / max_size, 1f, 0.32f * images_info[sel].height / max_size);
+					slots[slots_count - 1].transform.localScale = new Vector3(0.32f * images_info[curent_value + slots_count/2].width / max_size, 1f, 0.32f * images_info[curent_value + slots_count/2].height / max_size);
 					if (locked) {
 						ChangeLockImageSize(slots_count -1);
 						if ((curent_value + slots_count/2) >= 0) {
 							int cur = curent_value + slots_count/2;
-							if (cur >= (images_info.Count - 1)) {
+							if (cur > (images_info.Count - 1)) {
 								cur -= (images_info.Count - 1);
 							}
 							if (lock_states[cur]) {
@@ -1033,7 +1049,7 @@ public class Coverflow : MonoBehaviour {
 						}
 						if (slots[0].renderer.material.GetFloat("_Transparent") == 0.0f) {
 							Texture tmp = (Texture)textures[sel];
-							slots[0].transform.localScale = new Vector3(0.32f * images_info[sel].width / max_size, 1f, 0.32f * images_info[sel].height / max_size);
+							slots[0].transform.localScale = new Vector3(0.32f * images_info[curent_value - slots_count/2].width / max_size, 1f, 0.32f * images_info[curent_value - slots_count/2].height / max_size);
 							if (locked) {
 								ChangeLockImageSize(0);
 								if((curent_value - slots_count/2) >= 0 && lock_states[curent_value - slots_count/2]) {
@@ -1057,7 +1073,7 @@ public class Coverflow : MonoBehaviour {
 							slots[0].transform.renderer.material.SetFloat("_Transparent", 0.0f);
 							slots[0].transform.Find("CoverflowReflection").renderer.material.SetFloat("_Transparent", 1.0f);
 							slots[0].transform.rotation = slots_rotations[0];
-							if (load_type == 1 && curent_value < images_info.Count - 1 - (slots_count /2 + 1)) {
+							if (load_type == 1 && curent_value < images_info.Count - (slots_count / 2) && (curent_value - (slots_count + 2) / 2 - 2) >= 0) {
 								LoadDynamicImage(false);
 							}
 							if (locked) {
@@ -1124,11 +1140,11 @@ public class Coverflow : MonoBehaviour {
 						}
 						if (!slots[slots_count - 1].active) {
 							Texture tmp = (Texture)textures[sel];
-							slots[slots_count - 1].transform.localScale = new Vector3(0.32f * images_info[sel].width / max_size, 1f, 0.32f * images_info[sel].height / max_size);
+							slots[slots_count - 1].transform.localScale = new Vector3(0.32f * images_info[curent_value + slots_count/2].width / max_size, 1f, 0.32f * images_info[curent_value + slots_count/2].height / max_size);
 							if (locked) {
 								ChangeLockImageSize(slots_count -1);
 								int cur = curent_value + slots_count/2;
-								if (cur >= (images_info.Count - 1)) {
+								if (cur > (images_info.Count - 1)) {
 									cur -= (images_info.Count - 1);	
 								}
 								if (cur >= 0 && lock_states[cur]) {
@@ -1140,15 +1156,15 @@ public class Coverflow : MonoBehaviour {
 							slots[slots_count - 1].transform.Find("CoverflowReflection").renderer.material.mainTexture = tmp;
 							slots[slots_count - 1].transform.renderer.material.SetFloat("_Transparent", 0.0f);
 							slots[slots_count - 1].transform.Find("CoverflowReflection").renderer.material.SetFloat("_Transparent", 1.0f);	
-							SetSlotVisible(slots_count - 1, true, locked);
+							SetSlotVisible(slots_count - 1, true, locked && !lock_states[curent_value + slots_count/2]);
 						}
 						if (slots[slots_count - 1].renderer.material.GetFloat("_Transparent") == 0.0f) {
 							Texture tmp = (Texture)textures[sel];
-							slots[slots_count - 1].transform.localScale = new Vector3(0.32f * images_info[sel].width / max_size, 1f, 0.32f * images_info[sel].height / max_size);
+							slots[slots_count - 1].transform.localScale = new Vector3(0.32f * images_info[curent_value + slots_count/2].width / max_size, 1f, 0.32f * images_info[curent_value + slots_count/2].height / max_size);
 							if (locked) {
 								ChangeLockImageSize(slots_count -1);
 								int cur = curent_value + slots_count/2;
-								if (cur >= (images_info.Count - 1)) {
+								if (cur > (images_info.Count - 1)) {
 									cur -= (images_info.Count - 1);	
 								}
 								if (cur >= 0 && lock_states[cur]) {
@@ -1182,7 +1198,7 @@ public class Coverflow : MonoBehaviour {
 							if (locked) {
 								slots[slots_count - 1].renderer.material.SetFloat("_ColorIntensity", 0.5f);
 								slots[slots_count - 1].transform.Find("CoverflowReflection").renderer.material.SetFloat("_Block", 1.0f);
-								if ((curent_value + slots_count/2) < textures.Length) {
+								if ((curent_value + slots_count/2) < images_info.Count) {
 									if (!lock_states[curent_value + slots_count/2] || lock_effect_state[curent_value + slots_count/2]) {
 										slots[slots_count - 2].transform.Find("Lock").gameObject.active = true;
 									}
@@ -1233,7 +1249,7 @@ public class Coverflow : MonoBehaviour {
 				slots[slots_count - 1].transform.Find("CoverflowReflection").renderer.material.SetFloat("_Transparent", 1);
 				slots[0].transform.renderer.material.SetFloat("_Transparent", 0);
 				slots[0].transform.Find("CoverflowReflection").renderer.material.SetFloat("_Transparent", 1);
-				if ((curent_value + slots_count/2 - 1) < textures.Length) {
+				if ((curent_value + slots_count/2 - 1) < images_info.Count) {
 					slots[slots_count - 2].transform.renderer.material.SetFloat("_Transparent", 1);
 					slots[slots_count - 2].transform.Find("CoverflowReflection").renderer.material.SetFloat("_Transparent", 0);		
 				}
@@ -1302,7 +1318,7 @@ public class Coverflow : MonoBehaviour {
 			slots[slots_count - 1].transform.Find("CoverflowReflection").renderer.material.SetFloat("_Transparent", 1);
 			slots[0].transform.renderer.material.SetFloat("_Transparent", 0);
 			slots[0].transform.Find("CoverflowReflection").renderer.material.SetFloat("_Transparent", 1);
-			if ((curent_value + slots_count/2 - 1) < textures.Length) {
+			if ((curent_value + slots_count/2 - 1) < images_info.Count) {
 				slots[slots_count - 2].transform.renderer.material.SetFloat("_Transparent", 1);
 				slots[slots_count - 2].transform.Find("CoverflowReflection").renderer.material.SetFloat("_Transparent", 0);		
 			}
