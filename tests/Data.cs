@@ -36,11 +36,12 @@ public class Data : IDisposable {
 	}
 
 	/// <summary>A carousel of count images at rest on current: items current-3..current+3, the centre
-	/// marked, each at its own size and fully shown.</summary>
-	public static void AssertRest(Scene scene, int count, int current, int progress = 0) {
+	/// marked, the locked ones under the overlay and dimmed, each at its own size and fully shown.</summary>
+	public static void AssertRest(Scene scene, int count, int current, int progress = 0, params int[] locked) {
 		StringBuilder expected = new StringBuilder("item " + current + " of " + count + ", progress " + progress + ":");
 		for (int i = Math.Max(0, current - 3); i <= Math.Min(count - 1, current + 3); i++) {
-			expected.Append(i == current ? " [img_" + i.ToString("00") + "]" : " img_" + i.ToString("00"));
+			string text = "img_" + i.ToString("00") + (Array.IndexOf(locked, i) >= 0 ? "+lock+dim" : "");
+			expected.Append(i == current ? " [" + text + "]" : " " + text);
 		}
 		Assert.Equal(expected.ToString(), scene.Status());
 		foreach (Transform slot in scene.Shown()) {
