@@ -11,7 +11,7 @@ using System.Text;
 /// Inspector's fields from name=value arguments, runs frames of a fixed length and tells what is shown.
 /// </summary>
 public class Scene {
-	public const float frame_time = 0.02f;
+	private const float frame_time = 0.02f;
 	public Coverflow coverflow;
 	public Chooser chooser;
 	public ParticleEmitter lock_effect;
@@ -65,7 +65,7 @@ public class Scene {
 		return child;
 	}
 
-	public void Frame() {
+	private void Frame() {
 		running = Engine.RunFrame(frame_time);
 		if (lock_effect.emit && !effect_playing) {
 			Console.WriteLine("lock effect plays");
@@ -74,7 +74,7 @@ public class Scene {
 	}
 
 	/// <summary>Runs frames until no coroutine is left (a slide, a load, the lock effect), for 20 seconds at most.</summary>
-	public void Settle() {
+	private void Settle() {
 		Stopwatch watch = Stopwatch.StartNew();
 		do {
 			Frame();
