@@ -278,7 +278,7 @@ public class Coverflow : MonoBehaviour {
 				if (!PlayerPrefs.HasKey("url_content_version") || PlayerPrefs.GetInt("url_content_version") < bundle_version || Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
 					if (Application.platform != RuntimePlatform.IPhonePlayer && Application.platform != RuntimePlatform.Android) {
 						// The desktop cache folder is emptied before the new files are written.
-						// The version is saved only after every image has been written.
+						// The version is saved only after every image has been downloaded and written.
 						Directory.CreateDirectory(Application.dataPath + "/Cache/");
 						string[] tmp = Directory.GetFiles(Application.dataPath + "/Cache/"); 
 						foreach (string tmp_file in tmp) {
@@ -286,6 +286,7 @@ public class Coverflow : MonoBehaviour {
 						}
 					}
 					float percent = 100.0f / images_info.Count;
+					bool downloaded = true;
 					for (int i = 0; i < images_info.Count; i++) {
 						WWW www = new WWW(_url + images_info[i].name);
 						// The percentage is worked out before the request is yielded. With 10
@@ -294,6 +295,9 @@ public class Coverflow : MonoBehaviour {
 						yield return www;
 						Debug.Log("Load data from a " + _url + images_info[i].name);
 						textures[i] = www.texture;
+						if (www.error != null) {
+							downloaded = false;
+						}
 						if (Application.platform != RuntimePlatform.IPhonePlayer && Application.platform != RuntimePlatform.Android) {
 							FileStream file = File.Create(Application.dataPath + "/Cache/" + images_info[i].name);
 							BinaryWriter writer = new BinaryWriter(file);
@@ -302,7 +306,7 @@ public class Coverflow : MonoBehaviour {
 						}
 					}
 					percent_download = 100;
-					if (Application.platform != RuntimePlatform.IPhonePlayer && Application.platform != RuntimePlatform.Android) {
+					if (downloaded && Application.platform != RuntimePlatform.IPhonePlayer && Application.platform != RuntimePlatform.Android) {
 						PlayerPrefs.SetInt("url_content_version", bundle_version);
 					}
 				} else {
@@ -1322,9 +1326,9 @@ public class Coverflow : MonoBehaviour {
 				slots[slots_count - 2].transform.renderer.material.SetFloat("_Transparent", 1);
 				slots[slots_count - 2].transform.Find("CoverflowReflection").renderer.material.SetFloat("_Transparent", 0);		
 			}
-			// The drag state and the slide flag are cleared.
+			// The drag state and the drag flag are cleared.
 			fix_for_mouse = 0;
-			now_sliding = false;
+			mouse_sliding = false;
 			start_mouse_pos = Input.mousePosition;
 		}
 	}

@@ -60,8 +60,12 @@ public class LoadingTests {
 				while (listener.IsListening) {
 					HttpListenerContext context = await listener.GetContextAsync();
 					requests++;
-					byte[] body = File.ReadAllBytes(folder + context.Request.Url.AbsolutePath);
-					context.Response.OutputStream.Write(body, 0, body.Length);
+					if (File.Exists(folder + context.Request.Url.AbsolutePath)) {
+						byte[] body = File.ReadAllBytes(folder + context.Request.Url.AbsolutePath);
+						context.Response.OutputStream.Write(body, 0, body.Length);
+					} else {
+						context.Response.StatusCode = 404;
+					}
 					context.Response.Close();
 				}
 			});
@@ -94,6 +98,16 @@ public class LoadingTests {
 				Assert.Equal(6, server.requests);
 			}
 			Assert.False(File.Exists(data.path + "/Cache/old.png"));
+			// An image that fails to download is fetched again at the next start.
+			File.Move(data.path + "/Resources/img_03.png", data.path + "/img_03.png");
+			using (FileServer server = new FileServer(data.path + "/Resources", port)) {
+				data.Start("load_from=1", url, "bundle_version=3");
+			}
+			File.Move(data.path + "/img_03.png", data.path + "/Resources/img_03.png");
+			using (FileServer server = new FileServer(data.path + "/Resources", port)) {
+				Data.AssertRest(data.Start("load_from=1", url, "bundle_version=3"), 6, 0, 100);
+				Assert.Equal(6, server.requests);
+			}
 		}
 	}
 }

@@ -64,4 +64,19 @@ public class SlideTests {
 			Data.AssertRest(scene, 12, 5);
 		}
 	}
+
+	[Fact]
+	public void A_slide_started_with_the_pointer_outside_the_band_refuses_another_slide_and_hide_until_it_ends() {
+		using (Data data = new Data(12)) {
+			Scene scene = data.Start();
+			scene.coverflow.StartNextSlide(3);
+			Engine.RunFrame(0.02f);
+			scene.Command("next 1");
+			Data.AssertRest(scene, 12, 3);
+			scene.coverflow.StartPreviewSlide(2);
+			Engine.RunFrame(0.02f);
+			scene.Command("hide");
+			Data.AssertRest(scene, 12, 1);
+		}
+	}
 }

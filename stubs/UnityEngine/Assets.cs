@@ -105,10 +105,14 @@ namespace UnityEngine {
 				}
 				return await http.GetByteArrayAsync(url);
 			} catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is HttpRequestException) {
+				error = e.Message;
 				Debug.LogError("WWW " + url + ": " + e.Message);
 				return new byte[0];
 			}
 		}
+
+		/// <summary>null, or why nothing was read.</summary>
+		public string error { get; private set; }
 
 		internal bool isDone {
 			get { return download.IsCompleted; }
