@@ -442,7 +442,7 @@ public class Coverflow : MonoBehaviour {
 				// into it is wrapped into 0..slots_count+1. With 9 slots the ring has 11 entries:
 				// pointer 6 plus 5 gives 11, which wraps to 0.
 				int tmp_pointer = pointer + (slots_count + 2) / 2;
-				for (; tmp_pointer >= (slots_count + 2);) {
+				while (tmp_pointer >= (slots_count + 2)) {
 					tmp_pointer -= (slots_count + 2);
 				} 
 				while (tmp_pointer < 0) {
@@ -461,7 +461,7 @@ public class Coverflow : MonoBehaviour {
 				while (tmp_pointer < 0) {
 					tmp_pointer += (slots_count + 2);
 				}
-				for (; tmp_pointer >= (slots_count + 2);) {
+				while (tmp_pointer >= (slots_count + 2)) {
 					tmp_pointer -= (slots_count + 2);
 				}
 				string tmp_name = images_info[curent_value - (slots_count + 2) / 2 - 2].name;
@@ -1042,7 +1042,7 @@ public class Coverflow : MonoBehaviour {
 							}
 						} else if ((curent_value - slots_count/2) >= 0) {
 							sel = curent_value - slots_count/2;
-							for (; sel >= (slots_count + 2);) {
+							while (sel >= (slots_count + 2)) {
 								sel -= (slots_count + 2);
 							}
 						} else {
@@ -1138,7 +1138,7 @@ public class Coverflow : MonoBehaviour {
 							}
 						} else {
 							sel = curent_value + slots_count/2;
-							for (; sel >= (slots_count + 2);) {
+							while (sel >= (slots_count + 2)) {
 								sel -= (slots_count + 2);
 							}
 						}
