@@ -26,7 +26,7 @@ public class Coverflow : MonoBehaviour {
 	private float max_size;
 	private Vector3[] slots_positions;
 	private Quaternion[] slots_rotations;
-	private bool now_xmlrname_img = false;
+	private bool now_in_img = false;
 	private bool image_cycled = false;
 	public bool locked = false;
 	public float z_size = 0;
@@ -503,11 +503,11 @@ public class Coverflow : MonoBehaviour {
 		            case XmlNodeType.Element:
 		                switch (reader.Name) {
 		                    case "img" :
-								now_xmlrname_img = true;
+								now_in_img = true;
 		                        tmp_info = new ImageInfo();
 		                        break;
 		                    default :
-		                        now_xmlrname_img = false;
+		                        now_in_img = false;
 		                        break;
 		                }
 		                if (reader.HasAttributes) {
@@ -528,10 +528,10 @@ public class Coverflow : MonoBehaviour {
 						}
 		                break;
 		            case XmlNodeType.Text :
-				        if (now_xmlrname_img) {
+				        if (now_in_img) {
 							tmp_info.name = reader.Value;
 						}
-		        		now_xmlrname_img = false;
+		        		now_in_img = false;
 		                break;
 		        }
 		    }
